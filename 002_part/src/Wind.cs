@@ -1,0 +1,21 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+[Serializable]
+public class Wind : MonoBehaviour
+{
+    public Vector3 wind = Vector3.zero;
+    public GUIText indicator;
+
+    public virtual void Update()
+    {
+        // LookAt treats the wind vector as a world-space point to face.
+        transform.LookAt(wind);
+        float angle = Vector3.Angle(Vector3.forward, wind);
+        // The label reads "Wind:" directly followed by the magnitude, then " knots".
+        indicator.text = RuntimeServices.op_Addition(
+            (string) RuntimeServices.op_Addition("Wind:", wind.magnitude), " knots"
+        );
+    }
+}
