@@ -45,8 +45,11 @@ public class GameSettings : MonoBehaviour
 	void Start () {
 	}
 	
+	/// <summary>
+	/// dungeonFile holds the entered site's file; its dungeon is the current one.
+	/// </summary>
 	public DungeonData LoadCurrentDungeon()
 	{
-		return SerializedData.BaseData.LoadFromFile<DungeonData>(dungeonFile);
+		return SerializedData.BaseData.LoadFromFile<SiteData>(dungeonFile).dungeon;
 	}
 }

@@ -244,7 +244,7 @@ public class Generator_dungeon : MonoBehaviour {
 			
 			
 			if (room.sideRoomRot != 0) {
-				useMe.BroadcastMessage("OnAddSideRoom", room.sideRoomRot, SendMessageOptions.DontRequireReceiver);
+				useMe.BroadcastMessage("OnAddSideRoom", (float)room.sideRoomRot, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 		

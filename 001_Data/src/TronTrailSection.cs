@@ -1,9 +1,12 @@
+using System;
 using UnityEngine;
 
 /// <summary>
-/// One trail sample holds a point and the time it was taken. Neither constructor sets upDir.
+/// One trail sample holds a point, its up direction and the time it was taken. Neither constructor
+/// sets upDir.
 /// </summary>
-class TronTrailSection
+[Serializable]
+public class TronTrailSection
 {
 	public TronTrailSection () { }
 	public TronTrailSection (Vector3 p, float t) { point = p; time = t; }

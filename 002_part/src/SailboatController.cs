@@ -53,6 +53,7 @@ public class SailboatController : MonoBehaviour
 			windexAngles.z = transform.eulerAngles.y - angle;
 			windex.localEulerAngles = windexAngles;
 		}
+		if (Input.GetButtonDown("Anchor_1")) boat.DropAnchor();
 		if (boat.anchorDown)
 		{
 			Debug.Log("dropping anchor!");
