@@ -32,7 +32,7 @@ public abstract class Scene : IDisposable
         var errors = Debug.errors.ToArray();
         Environment.CurrentDirectory = previous;
         Directory.Delete(Path.GetDirectoryName(folder), true);
-        if (!allowErrors) Assert.Empty(errors);
+        if (!allowErrors) Assert.True(errors.Length == 0, string.Join("\n", errors));
     }
 
     public static GameObject Make(string name, Transform parent = null, params Type[] components)
