@@ -453,6 +453,9 @@ public class Director : MonoBehaviour
                 playerGhosts[i].transform.position = spawnPos;
                 cameraScript.targets[i - 1] = playerGhosts[i].transform;
                 respawnText[i].text = Localization.Get("waiting_to_be_revived");
+                // The revive countdown starts now; each ghost makes the next wait longer.
+                respawnTimer[i] = respawnCooldown;
+                respawnCooldown += respawnPenalty;
             }
             // A life is spent even when no ghost appears because the dude is still alive.
             lives -= 1;

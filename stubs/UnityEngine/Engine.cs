@@ -63,6 +63,8 @@ namespace UnityEngine
             if (outer) return;
             var list = queued.ToList(); queued.Clear();
             foreach (var mb in list) Activate(mb);
+            // An object destroyed in its Awake is gone before any Start.
+            DestroyDue();
         }
 
         /// <summary>A prefab: a GameObject outside the scene, which gets no calls until instantiated.</summary>
