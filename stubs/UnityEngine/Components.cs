@@ -143,7 +143,7 @@ namespace UnityEngine
         }
     }
 
-    public class Font : Object { }
+    public class Font : Object { internal static readonly Font arial = new Font { name = "Arial" }; }
     public class AudioClip : Object { }
 
     /// <summary>Plays nothing; keeps what would be playing.</summary>
@@ -212,9 +212,10 @@ namespace UnityEngine
     }
 
     public class GUIElement : Behaviour { }
-    public class GUIText : GUIElement { public string text = ""; public Font font; public Material material; }
+    /// <summary>Like Unity, a new text has the built-in Arial font and its material.</summary>
+    public class GUIText : GUIElement { public string text = ""; public Font font = Font.arial; public Material material = new Material { name = "Font Material" }; }
     public class GUITexture : GUIElement { public Texture texture; public Color color = Color.gray; public Rect pixelInset; }
-    public class TextMesh : Component { public string text = ""; public Font font; }
+    public class TextMesh : Component { public string text = ""; public Font font = Font.arial; }
     public class GUIContent { public string text; public GUIContent(string text) { this.text = text; } }
 
     /// <summary>Immediate-mode GUI: what is drawn is kept for the host; a button answers a mouse click inside it.</summary>
