@@ -38,7 +38,12 @@ public abstract class Scene : IDisposable
     public static GameObject Make(string name, Transform parent = null, params Type[] components)
     {
         var go = new GameObject(name);
-        if (parent != null) go.transform.parent = parent;
+        if (parent != null)
+        {
+            go.transform.parent = parent;
+            go.transform.localPosition = Vector3.zero;
+            go.transform.localRotation = Quaternion.identity;
+        }
         foreach (var t in components) go.AddComponent(t);
         return go;
     }
