@@ -36,6 +36,8 @@ public class CombatTests : DungeonScene
         Assert.Equal(5, Health(orc));
         Assert.True(orc.transform.position.z > 1.5f);
         Assert.Equal(15f, GameObject.Find("Bloodlust").GetComponent<CompoundMeter>().currentValues[0]);
+        // the combo ability trimmed the three swings to two: the third swing is the first again
+        Assert.Equal(2, p.GetComponent<SwordzDude>().mainWeapon.swingPrefabs.Length);
     }
 
     [Fact]

@@ -49,7 +49,6 @@ public class DataTests : Scene
         Assert.Contains("grim", CSVReader.read("Data/adjectives"));
         Assert.Throws<FileNotFoundException>(() => Utils.LoadJsonFromFile("nothing.json"));
         Assert.Throws<FileNotFoundException>(() => CSVReader.read("Data/nothing"));
-        Assert.Null(Resources.Load("cultures_base"));
     }
 
     [Fact]

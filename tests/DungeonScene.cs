@@ -65,6 +65,7 @@ public abstract class DungeonScene : Scene
         go.AddComponent<DudeController>().humanPlayer = i;
         go.AddComponent<CounterAbility>();
         go.AddComponent<SprintAbility>();
+        go.AddComponent<ComboAbility>().abilityLevel = 2;
         go.AddComponent<OnShotHitAbility>();
         Make("LifeMeter", go.transform);
         Weapon("sword", Make("sword", go.transform));

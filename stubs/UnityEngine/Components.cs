@@ -171,7 +171,6 @@ namespace UnityEngine
         public bool Play(string clip) { playing = clip; return true; }
         public void Stop() { playing = null; }
         public void Stop(string clip) { if (playing == clip) playing = null; }
-        public bool IsPlaying(string clip) { return playing == clip; }
     }
 
     public struct AnimatorStateInfo { public int nameHash; }

@@ -302,9 +302,7 @@ namespace UnityEngine
         public static bool GetButton(string name) { return held.Contains(name); }
         public static bool GetButtonDown(string name) { return down.Contains(name); }
         public static bool GetButtonUp(string name) { return up.Contains(name); }
-        public static bool GetKey(KeyCode k) { return GetButton("key:" + k); }
         public static bool GetKeyDown(KeyCode k) { return GetButtonDown("key:" + k); }
-        public static bool GetMouseButton(int b) { return GetButton("mouse:" + b); }
         public static bool GetMouseButtonDown(int b) { return GetButtonDown("mouse:" + b); }
         public static bool GetMouseButtonUp(int b) { return GetButtonUp("mouse:" + b); }
 
@@ -326,17 +324,15 @@ namespace UnityEngine
         public static bool showCursor = true;
     }
 
-    /// <summary>The console: every message is kept for the host, and echoed when echo is set.</summary>
+    /// <summary>The console: every message is kept for the host.</summary>
     public static class Debug
     {
-        public static bool echo;
         public static List<string> log = new List<string>();
         public static List<string> errors = new List<string>();
         public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
-        public static void LogWarning(object message) { Log(message); }
         public static void LogError(object message) { errors.Add("" + message); Write("ERROR " + message); }
         public static void LogException(Exception e) { errors.Add(e.ToString()); Write("EXCEPTION " + e); }
-        static void Write(string s) { log.Add(s); if (echo) Console.WriteLine(s); }
+        static void Write(string s) { log.Add(s); }
         internal static void Clear() { log.Clear(); errors.Clear(); }
     }
 

@@ -105,7 +105,6 @@ namespace UnityEngine
         [NonSerialized] internal bool keep, prefab;
         internal bool activeSelf = true;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)
@@ -269,7 +268,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(Transform src, Transform parent, Dictionary<object, object> map)
         {
-            var g = new GameObject(src.gameObject.name, true) { tag = src.gameObject.tag, layer = src.gameObject.layer, activeSelf = src.gameObject.activeSelf };
+            var g = new GameObject(src.gameObject.name, true) { tag = src.gameObject.tag, activeSelf = src.gameObject.activeSelf };
             map[src.gameObject] = g;
             foreach (var c in src.gameObject.components)
             {
