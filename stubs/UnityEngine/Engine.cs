@@ -17,8 +17,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            var m = GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .First(x => x.Name == methodName && x.GetParameters().Length == (value == null ? 0 : 1));
+            var m = Messages.Methods(GetType(), methodName).First(x => x.GetParameters().Length == (value == null ? 0 : 1));
             return StartCoroutine((IEnumerator)m.Invoke(this, value == null ? null : new[] { value }));
         }
         public void StopAllCoroutines() { Engine.routines.RemoveAll(r => r.owner == this); }
@@ -119,7 +118,7 @@ namespace UnityEngine
             var key = Tuple.Create(mb.GetType(), name);
             MethodInfo m;
             if (!methodCache.TryGetValue(key, out m))
-                methodCache[key] = m = mb.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                methodCache[key] = m = Messages.Methods(mb.GetType(), name).FirstOrDefault(x => x.GetParameters().Length == 0);
             if (m == null) return;
             try
             {

@@ -199,7 +199,16 @@ namespace UnityEngine
     /// <summary>Delivers SendMessage and BroadcastMessage to the named method of each MonoBehaviour.</summary>
     static class Messages
     {
-        const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        /// <summary>The methods of that name, private ones of base classes included, the most derived first.</summary>
+        internal static List<MethodInfo> Methods(Type type, string name)
+        {
+            var found = new List<MethodInfo>();
+            for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                found.AddRange(t.GetMethods(All).Where(m => m.Name == name));
+            return found;
+        }
 
         internal static bool Deliver(GameObject go, string name, object arg, bool hasArg)
         {
@@ -207,7 +216,7 @@ namespace UnityEngine
             foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
             {
                 if (mb.destroyed) continue;
-                var methods = mb.GetType().GetMethods(All).Where(m => m.Name == name).ToList();
+                var methods = Methods(mb.GetType(), name);
                 MethodInfo pick = null; object[] args = null;
                 if (hasArg)
                 {
