@@ -142,4 +142,25 @@ public class DirectorTests : DungeonScene
         Assert.Equal(new[] { "0" }, loaded);
         Assert.True(Director.GetSingleton() == null);
     }
+
+    [Fact]
+    public void SinglePlayerIsOnTheMouseWithFiftyHealthAndACultureName()
+    {
+        BuildDungeon(new[] { true, false, false, false }, singlePlayer: true);
+        Engine.Run(2);
+        var p = PlayerDude(1);
+        Assert.Equal(0, p.GetComponent<SwordzPlayer>().humanPlayer);
+        Assert.Equal(0, p.GetComponent<DudeController>().humanPlayer);
+        Assert.Equal(50, p.GetComponent<Damageable>().GetHealth());
+        Assert.Contains(Text("status_P1").text, Culture.fromFile("cultures_base.json").male);
+        Assert.False(Text("respawn_P2").gameObject.active);
+        Assert.Equal(new Vector3(0, 8, -5.6f), follow.offset);
+
+        Input.SetMouseButton(0, true);
+        Engine.Frame();
+        Assert.True(p.GetComponent<SwordzDude>().status.attacking);
+        Input.SetAxis("Horizontal_0", -1);
+        Engine.Run(5);
+        Assert.Equal(1.5f, p.transform.position.x, 2);
+    }
 }
