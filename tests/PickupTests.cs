@@ -27,7 +27,7 @@ public class PickupTests : DungeonScene
         var pickup = GameObject.Find("weapon_pickup(Clone)");
         Assert.Null(GameObject.Find("spawner"));
         Assert.Equal("Axe", pickup.GetComponentInChildren(typeof(TextMesh)).GetComponent<TextMesh>().text);
-        Assert.Equal("axe(Clone)", pickup.transform.Find("graphics").GetChild0().name);
+        Assert.Equal("axe(Clone)", pickup.transform.Find("graphics").Cast<Transform>().First().name);
 
         var swordz = PlayerDude(1).GetComponent<SwordzDude>();
         var sword = swordz.mainWeapon;
@@ -95,9 +95,4 @@ public class PickupTests : DungeonScene
         Assert.True(crate == null);
         Assert.Single(Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>(), t => t.name == "splinters(Clone)");
     }
-}
-
-static class TransformExtensions
-{
-    public static Transform GetChild0(this Transform t) { return t.Cast<Transform>().First(); }
 }
