@@ -102,7 +102,7 @@ public class ShooterTests : Scene
             for (int i = 1; i <= 4; i++) { var slot = Make("slot_" + i, inv.transform); var item = Make("item", slot.transform, typeof(GUITexture)); if (i == 1) slotIcon = item; }
             dude = Make("dude", null, typeof(Dude), typeof(Collider), typeof(Inventory), typeof(InventoryController));
             dude.GetComponent<InventoryController>().humanPlayer = 1;
-            gun = Make("gun", null, typeof(Item));
+            gun = Make("gun", null, typeof(Item), typeof(MeshRenderer));
             gun.GetComponent<Item>().itemType = "gun";
             gun.GetComponent<Item>().icon = icon;
             Add<Weapon>(gun, w => w.bulletPrefab = BulletPrefab());
@@ -112,7 +112,7 @@ public class ShooterTests : Scene
         Tap("Fire3_1");
         var stash = dude.GetComponent<Inventory>();
         Assert.Same(gun.GetComponent<Item>(), stash.slots[0]);
-        Assert.False(gun.active);
+        Assert.False(gun.renderer.enabled);
         Assert.Same(icon, slotIcon.guiTexture.texture);
 
         GUI.drawn.Clear();
@@ -134,7 +134,7 @@ public class ShooterTests : Scene
 
         Tap("Fire1_1");
         Assert.Null(dude.GetComponent<Dude>().equippedItem);
-        Assert.False(gun.active);
+        Assert.False(gun.renderer.enabled);
 
         gun.GetComponent<Item>().SendMessage("OnUse", dude.GetComponent<Dude>());
         dude.transform.position = new Vector3(3, 2, 0);
@@ -143,6 +143,7 @@ public class ShooterTests : Scene
         Assert.Null(slotIcon.guiTexture.texture);
         Assert.Equal(new Vector3(3, 0, 0), gun.transform.position);
         Assert.Null(gun.transform.parent);
+        Assert.True(gun.renderer.enabled);
     }
 
     [Fact]

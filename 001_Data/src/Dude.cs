@@ -111,7 +111,7 @@ public class Dude : MonoBehaviour
 	public void OnUnEquip()
 	{
 		if (equippedItem != null) {
-			equippedItem.gameObject.SetActive(false);
+			equippedItem.Show(false);
 			equippedItem = null;
 		}
 	}
@@ -130,5 +130,6 @@ public class Dude : MonoBehaviour
 		Vector3 feet = transform.position;
 		feet.y = 0;
 		item.transform.position = feet;
+		item.Show(true);
 	}
 }

@@ -12,7 +12,7 @@ public class Inventory : MonoBehaviour
 
 	/// <summary>
 	/// Stacks the item onto one of the same type, else puts it in a free slot; false when full.
-	/// The item is carried, out of sight, by the dude.
+	/// The dude carries the item out of sight.
 	/// </summary>
 	public virtual bool Add(Item item, Dude dude)
 	{
@@ -31,7 +31,7 @@ public class Inventory : MonoBehaviour
 		if (free < 0) return false;
 		slots[free] = item;
 		item.transform.parent = dude.transform;
-		item.gameObject.SetActive(false);
+		item.Show(false);
 		Changed();
 		return true;
 	}
@@ -50,7 +50,7 @@ public class Inventory : MonoBehaviour
 			one.stackSize = 1;
 			slots[i] = one;
 			one.transform.parent = item.transform.parent;
-			one.gameObject.SetActive(false);
+			one.Show(false);
 			item.stackSize = 1;
 		}
 		else slots[i] = null;

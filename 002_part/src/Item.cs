@@ -21,8 +21,16 @@ public class Item : MonoBehaviour
 		transform.parent = dude.transform;
 		transform.localPosition = new Vector3(0, 0.5f, 0.5f);
 		transform.localRotation = Quaternion.identity;
-		gameObject.SetActive(true);
+		Show(true);
 		Weapon weapon = (Weapon)GetComponent(typeof(Weapon));
 		if (weapon != null) weapon.owner = dude;
+	}
+
+	/// <summary>
+	/// A carried item stays active, so that it still gets messages, but is drawn only in hand.
+	/// </summary>
+	public virtual void Show(bool visible)
+	{
+		foreach (Renderer r in GetComponentsInChildren(typeof(Renderer))) r.enabled = visible;
 	}
 }

@@ -210,9 +210,11 @@ namespace UnityEngine
             return found;
         }
 
+        /// <summary>As in Unity, an inactive object gets no messages.</summary>
         internal static bool Deliver(GameObject go, string name, object arg, bool hasArg)
         {
             bool received = false;
+            if (!go.activeInHierarchy) return false;
             foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
             {
                 if (mb.destroyed) continue;
