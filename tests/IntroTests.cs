@@ -1,15 +1,17 @@
 using System.Collections.Generic;
+using System.IO;
 using Urverden.Data;
 using UnityEngine;
 using Xunit;
 
-public class IntroTests : Scene
+public class IntroTests : OverworldScene
 {
     [Fact]
     public void IntroShowsStagesThenTheNameButtonThenSavesAndLoadsTheOverworld()
     {
+        string world = GenerateAndSave();
         var loaded = new List<string>();
-        Application.onLoadLevel = loaded.Add;
+        Application.onLoadLevel = level => { loaded.Add(level); BuildOverworld(world, true); };
         Transform root = null;
         Engine.Scene(() =>
         {
@@ -46,5 +48,11 @@ public class IntroTests : Scene
         Assert.Equal(new[] { "991_urverden_overworld" }, loaded);
         Assert.Equal("../Save/character_" + button + ".json", PlayerPrefs.GetString("characterFile"));
         Assert.Equal(button, SerializedData.BaseData.LoadFromFile<CharacterData>(PlayerPrefs.GetString("characterFile")).name);
+
+        // The overworld loads the intro's character, which has no position yet, onto a site's cell.
+        Directory.Delete(Path.GetDirectoryName(world), true);
+        Assert.Equal(button, controller.data.name);
+        Assert.Contains(overworld.sites, s => s.transform.position.x + 0.5f == player.transform.position.x && s.transform.position.z + 0.5f == player.transform.position.z);
+        Assert.Equal(new System.DateTime(700, 5, 1, 10, 0, 0), clock.gameTime);
     }
 }

@@ -46,7 +46,8 @@ public class OverworldTests : Scene
     }
 }
 
-public class OverworldSceneTests : Scene
+/// <summary>Builds the overworld scene; its tests, and the intro's, go through it.</summary>
+public abstract class OverworldScene : Scene
 {
     static readonly string[] Biomes = { "grass", "forest", "jungle", "desert", "mountain", "snow", "shrubland", "savannah", "tundra", "taiga", "swamp" };
 
@@ -124,7 +125,10 @@ public class OverworldSceneTests : Scene
         UnityEngine.Random.seed = 7;
         return world;
     }
+}
 
+public class OverworldSceneTests : OverworldScene
+{
     [Fact]
     public void OverworldPlacesSitesAndChunksAroundTheFocus()
     {

@@ -56,14 +56,17 @@ public class OverworldController : MonoBehaviour {
 
         /** Create the character if necessary. */
         if (data == null) {
-            // A new character gets a random male first name, a culture surname and a random site
-            // as its start.
+            // A new character gets a random male first name and a culture surname.
             data = new CharacterData();
             Culture cult = Culture.fromFile("cultures_base.json.txt");
             data.name = string.Format("{0} {1}", cult.male[Random.Range(0, cult.male.Count)], cult.createSurname());
+            data.time = (new System.DateTime(700, 5, 1, 10, 0, 0)).Ticks;
+        }
+
+        // A character with no stored position (a new one, or the intro's) starts at a random site.
+        if (data.worldPosition == null) {
             Vector3 realPos = overworld.sites[Random.Range(0, overworld.sites.Count)].transform.position;
             data.worldPosition = SerializedData.BaseData.StoreFakeVector2(realPos);
-            data.time = (new System.DateTime(700, 5, 1, 10, 0, 0)).Ticks;
         }
 
         /**
