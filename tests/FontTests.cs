@@ -10,7 +10,7 @@ public class FontTests : Scene
   <common lineHeight=""20"" base=""16"" scaleW=""128"" scaleH=""64""/>
   <chars count=""3"">
     <char id=""65"" x=""0"" y=""0"" width=""10"" height=""12"" xoffset=""1"" yoffset=""2"" xadvance=""11""/>
-    <char id=""66"" x=""10"" y=""0"" width=""8"" height=""12"" xoffset=""0"" yoffset=""2"" xadvance=""9""/>
+    <char id=""66"" x=""10"" y=""0"" width=""8"" height=""8"" xoffset=""0"" yoffset=""6"" xadvance=""9""/>
     <char id=""32"" x=""0"" y=""0"" width=""0"" height=""0"" xoffset=""0"" yoffset=""0"" xadvance=""5""/>
   </chars>
   <kernings count=""1""><kerning first=""65"" second=""66"" amount=""-2""/></kernings>
@@ -41,11 +41,12 @@ public class FontTests : Scene
         Engine.Frame();
         var glyphs = text.transform.Cast<Transform>().ToList();
         Assert.Equal(new[] { "Glyph \"A\"", "Glyph \"B\"" }, glyphs.Select(g => g.name));
-        // x: pen + xoffset + 80 + half the width; y: 600 - 150 - yoffset + half the height
-        Assert.Equal(new Vector3(1 + 80 + 5, 600 - 150 - 2 + 6, 0), glyphs[0].localPosition);
-        Assert.Equal(new Vector3(16 + 80 + 4, 600 - 150 - 2 + 6, 0), glyphs[1].localPosition);
+        // x: pen + xoffset + 80 + half the width; y: the glyphs' bottom edges meet on the baseline,
+        // 600 - 150 - (yoffset + height), and each is centred half its height above it
+        Assert.Equal(new Vector3(1 + 80 + 5, 600 - 150 - 14 + 6, 0), glyphs[0].localPosition);
+        Assert.Equal(new Vector3(16 + 80 + 4, 600 - 150 - 14 + 4, 0), glyphs[1].localPosition);
         Assert.Equal(4, sprites.sprites.Count);
-        Assert.Equal(new Vector2(10 / 128f, 1 - 12 / 64f), sprites.sprites[2].lowerLeftUV);
+        Assert.Equal(new Vector2(10 / 128f, 1 - 8 / 64f), sprites.sprites[2].lowerLeftUV);
         var quad = sprites.mesh.vertices.Skip(12).Take(4).ToArray();
         Assert.Equal(1f, quad[2].x - quad[0].x, 4);
         Assert.Equal(2f, quad[0].y - quad[1].y, 4);

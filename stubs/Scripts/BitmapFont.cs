@@ -42,7 +42,10 @@ public class BitmapFont
         return a == null ? 0f : float.Parse(a.Value, CultureInfo.InvariantCulture);
     }
 
-    /// <summary>One sprite per drawn glyph, placed from the pen at (x, y); y counts down a line per newline.</summary>
+    /// <summary>
+    /// One sprite per drawn glyph, placed from the pen at (x, y); y counts down a line per newline.
+    /// A sprite's y is the glyph's bottom edge, counted down from the pen, as AddText reads it.
+    /// </summary>
     public List<Sprite> GetSprites(string text, float x, float y)
     {
         var result = new List<Sprite>();
@@ -56,7 +59,7 @@ public class BitmapFont
             float kern;
             if (kernings.TryGetValue(previous + "" + c, out kern)) penX += kern;
             if (g.rect.width > 0 && g.rect.height > 0)
-                result.Add(new Sprite { c = c, x = penX + g.xoffset + offsetX, y = penY + g.yoffset + offsetY, texCoords = g.rect });
+                result.Add(new Sprite { c = c, x = penX + g.xoffset + offsetX, y = penY + g.yoffset + g.rect.height + offsetY, texCoords = g.rect });
             penX += g.xadvance;
             previous = c;
         }
