@@ -38,6 +38,7 @@ public class DirectorTests : DungeonScene
         Engine.RunSeconds(1f);
         Assert.Equal("gate_open", gate.animation.playing);
         Assert.True(gate.audio.isPlaying);
+        Assert.Equal(2, director.totalKills);
     }
 
     [Fact]
@@ -99,12 +100,15 @@ public class DirectorTests : DungeonScene
     [Fact]
     public void LevelCompleteReloadsOneFloorDeeperWithTheSavedWeapons()
     {
-        BuildDungeon(new[] { true, false, false, false }, extra: () =>
+        var axe = Weapon("axe", Engine.Prefab("axe"));
+        Resources.Register("MeleeWeapons/axe", axe);
+        BuildDungeon(new[] { true, false, false, true }, extra: () =>
             Add<TriggerArea>(Make("Exit", null, typeof(Collider)), t => { t.triggerOnTag = "Player"; t.sendToDirector = true; t.message = "OnLevelComplete"; t.collider.isTrigger = true; t.transform.position = new Vector3(2, 0, 5); }));
         Application.loadedLevelName = "5_midgard";
         var loaded = new List<string>();
         Application.onLoadLevel = level => { loaded.Add(level); BuildDungeon(null); };
         Engine.Run(2);
+        PlayerDude(4).GetComponent<SwordzDude>().EquipWeaponPrefab(axe);
         PlayerDude(1).transform.position = new Vector3(2, 0, 5);
         Engine.Run(2);
         Assert.Equal("Floor complete!", GameObject.Find("LevelCompleteText").guiText.text);
@@ -119,6 +123,7 @@ public class DirectorTests : DungeonScene
         Assert.Single(Object.FindObjectsOfType(typeof(Director)));
         Assert.Equal("level2", kept.audio.clip.name);
         Assert.Equal("sword(Clone)", kept.playerDudes[0].GetComponent<SwordzDude>().mainWeapon.name);
+        Assert.Equal("axe(Clone)", kept.playerDudes[3].GetComponent<SwordzDude>().mainWeapon.name);
     }
 
     [Fact]

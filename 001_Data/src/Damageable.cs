@@ -73,7 +73,15 @@ public class Damageable : MonoBehaviour
 				if (dude != null) director.SendMessage("OnDudeDeath", dude);
 				if (player != null) director.SendMessage("OnPlayerDeath", player.humanPlayer);
 			}
-			Destroy(gameObject);
+			if (player != null) {
+				// A player is gone at the end of the frame, after the rest of its hit (a fall).
+				Destroy(gameObject);
+			} else {
+				// Any other dude leaves the scene at once, so the enemies are counted without it,
+				// but is destroyed only after the Director's half-second wait counts its kill.
+				gameObject.SetActive(false);
+				Destroy(gameObject, 1f);
+			}
 		}
 	}
 }

@@ -628,11 +628,12 @@ public class Director : MonoBehaviour
             levelCompleteText.guiText.text = string.Format("Unlocked:\n\nDepth {0}", dungeonLevel);
         }
 
-        // p counts from 1 to match playerWeaponNames' 1-based slots, counting only non-null dudes.
+        // p counts from 1 to match playerWeaponNames' 1-based slots, counting every slot, so each
+        // name is saved under its dude's slot.
         int p = 1;
         foreach (Dude dude in playerDudes)
         {
-            if (dude == null) continue;
+            if (dude == null) { p++; continue; }
 
             // hide GUI elements
             dude.transform.Find("LifeMeter").gameObject.SetActive(false);
