@@ -43,7 +43,7 @@ public class IslandTests : Scene
         var points = coast.Cast<Vector3>().ToArray();
         bool[,] grid = gen.Gridify(points);
         Assert.Equal(points.Select(p => (Mathf.Floor(p.x), Mathf.Floor(p.z))).Distinct().Count(), grid.Cast<bool>().Count(b => b));
-        grid = new bool[8, 8];
+        grid = new bool[9, 8];
         gen.GridLine(grid, new Vector2(1, 1), new Vector2(6, 1));
         gen.GridLine(grid, new Vector2(6, 1), new Vector2(6, 6));
         gen.GridLine(grid, new Vector2(6, 6), new Vector2(1, 6));
@@ -57,8 +57,9 @@ public class IslandTests : Scene
         Engine.Frame();
         gen.PlaceLine(new Vector3(0, 0, 0), new Vector3(5, 0, 3));
         Assert.Equal(5, gen.transform.childCount);
+        grid[8, 7] = true;
         gen.PlacePoints(grid);
-        Assert.Equal(5 + 36, gen.transform.childCount);
+        Assert.Equal(5 + 37, gen.transform.childCount);
 
         gen.debug = true;
         Tap("Fire1_1");

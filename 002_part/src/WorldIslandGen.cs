@@ -303,10 +303,9 @@ public class WorldIslandGen : MonoBehaviour {
 	
 	public virtual void PlacePoints(bool[,] points) {
 		print("size is "+new Vector2(points.GetLength(0),points.GetLength(1)));
-		// The first index is used as x and the second as z. Out-of-range cells are skipped by the
-		// catch.
-		for (int y = 0; y<points.GetLength(0); y++) {
-			for (int x = 0; x<points.GetLength(1); x++) {
+		// The first index is used as x and the second as z, so every cell is visited.
+		for (int y = 0; y<points.GetLength(1); y++) {
+			for (int x = 0; x<points.GetLength(0); x++) {
 				print("placing "+new Vector2(x,y));
 				try {
 					if (points[x,y]) {
