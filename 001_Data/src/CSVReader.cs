@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 public static class CSVReader {
 
@@ -9,11 +8,7 @@ public static class CSVReader {
 	/// </summary>
 	public static string[] read(string path)
 	{
-		TextAsset asset = Resources.Load(path) as TextAsset;
-		if (asset == null) {
-			throw new System.IO.FileNotFoundException("no Resources text asset " + path);
-		}
-		string[] entries = asset.text.Split(new char[] { ',', '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
+		string[] entries = Utils.LoadJsonFromFile(path).Split(new char[] { ',', '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
 		for (int i = 0; i < entries.Length; i++) {
 			entries[i] = entries[i].Trim();
 		}
