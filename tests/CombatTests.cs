@@ -62,6 +62,13 @@ public class CombatTests : DungeonScene
         Tap("Attack_1");
         Engine.RunSeconds(0.25f);
         Assert.Equal(5, Health(orc));
+
+        // a disarmed player still blocks, with no counter window (an error fails the test)
+        p.SendMessage("OnDisarm", p.transform.position);
+        Input.SetButton("Block_1", true);
+        Engine.Frame();
+        Assert.True(p.status.blocking);
+        Input.SetButton("Block_1", false);
     }
 
     [Fact]

@@ -45,5 +45,11 @@ public class DungeonFloorTests : DungeonScene
             var walls = t.GetComponentsInChildren(typeof(ProcgenSubtractor)).Cast<ProcgenSubtractor>().ToList();
             Assert.Equal(new[] { -(float)junction.sideRoomRot }, walls.Select(w => w.requiredInput));
         }
+
+        // 10 rooms in 3 runs make every 4th room a junction; no big rooms make none
+        gen.mainRooms = 10; gen.bigRooms = 3;
+        Assert.Equal(2, gen.GenerateFloor(1).rooms.Count(r => r.sideRoomRot != 0));
+        gen.bigRooms = 0;
+        Assert.Equal(0, gen.GenerateFloor(1).rooms.Count(r => r.sideRoomRot != 0));
     }
 }

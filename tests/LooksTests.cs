@@ -20,17 +20,20 @@ public class LooksTests : Scene
     {
         Color blade = new Color(0.9f, 0.9f, 0.9f), hilt = new Color(0.8f, 0.6f, 0.1f), handle = new Color(0.3f, 0.2f, 0.1f);
         var handleMesh = Box("handle_a", 1f, Blue);
+        // the hilt's centreline runs from z -0.02 up to 0.1, so its span is 0.12
+        var hiltMesh = Box("hilt_a", 0.2f, Green);
+        hiltMesh.vertices = new[] { new Vector3(-0.1f, 0, -0.1f), new Vector3(0.1f, 0, 0.1f), new Vector3(0, 0, -0.02f), new Vector3(0, 0, 0.1f) };
         GameObject sword = null;
         Engine.Scene(() => sword = Make("sword"));
         Add<WeaponBuilder>(sword, w =>
         {
-            w.handleMeshes = new[] { handleMesh }; w.hiltMeshes = new[] { Box("hilt_a", 0.2f, Green) }; w.bladeMeshes = new[] { Box("blade_a", 2f, Red) };
+            w.handleMeshes = new[] { handleMesh }; w.hiltMeshes = new[] { hiltMesh }; w.bladeMeshes = new[] { Box("blade_a", 2f, Red) };
             w.handleColors = new[] { handle }; w.hiltColors = new[] { hilt }; w.bladeColors = new[] { blade };
         });
         Engine.Frame();
         var parts = sword.transform.Cast<Transform>().ToList();
         Assert.Equal(new[] { "handle_a", "hilt_a", "blade_a" }, parts.Select(p => p.name));
-        Assert.Equal(new[] { -1.375f, -0.775f, 0.325f }, parts.Select(p => (float)System.Math.Round(p.localPosition.z, 3)));
+        Assert.Equal(new[] { -1.375f, -0.775f, 0.245f }, parts.Select(p => (float)System.Math.Round(p.localPosition.z, 3)));
         Assert.Equal(Vector3.one * 0.75f, sword.transform.localScale);
         Assert.All(parts.Zip(new[] { handle, hilt, blade }), p => Assert.Equal(p.Second, p.First.GetComponent<MeshFilter>().sharedMesh.colors[0]));
         Assert.Equal(Blue, handleMesh.colors[0]);

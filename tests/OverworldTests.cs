@@ -162,6 +162,7 @@ public class OverworldSceneTests : OverworldScene
             Assert.True(overworld.scenery.Cast<Transform>().Count() > chunks.Count + overworld.sites.Count);
             Assert.Same(overworld.mapTexture, minimap.guiTexture.texture);
             Assert.Equal(new Rect(32, 80, 8, 8), minimap.playerDot.pixelInset);
+            Assert.Equal(6, overworld.generateMap(3, 2).Cast<TileType>().Count(t => t == TileType.Grass));
         }
         finally { Directory.Delete(Path.GetDirectoryName(world), true); }
     }
@@ -182,7 +183,9 @@ public class OverworldSceneTests : OverworldScene
 
             float h = overworld.grid[site.position[0], site.position[1]] * overworld.maxElevation;
             Assert.Equal(new Vector3(site.position[0] + 0.5f, 0.5f + h, site.position[1] + 0.5f), player.transform.position);
-            Assert.Equal("sword", inventoryGUI.Find("equip/slot_2/item").guiTexture.texture.name);
+            Assert.Equal("sword", inventoryGUI.Find("equip/slot_1/item").guiTexture.texture.name);
+            Assert.Equal(Color.black, inventoryGUI.Find("equip/slot_1/item").guiTexture.color);
+            Assert.Null(inventoryGUI.Find("equip/slot_2/item").guiTexture.texture);
             Assert.Equal("Enter " + site.name, siteGUI.GetComponentInChildren(typeof(GUIText)).GetComponent<GUIText>().text);
 
             Tap("Dodge_1");

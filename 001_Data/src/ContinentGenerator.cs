@@ -476,7 +476,8 @@ public class ContinentGenerator : MonoBehaviour {
 				float val = grid[i,j];
 				if (val > _maxvals) {
 					_maxvals = val;
-				} else if (val < _minvals) {
+				}
+				if (val < _minvals) {
 					_minvals = val;
 				}
 			}
@@ -552,9 +553,9 @@ public class ContinentGenerator : MonoBehaviour {
 				if (j > 10) break;
 				j++;
 				
-				// The int overload of Random.Range excludes its maximum, so the last spot in the
-				// list is never picked. An empty spot list makes this throw.
-				s = spots[Random.Range(0, spots.Count-1)];
+				// The int overload of Random.Range excludes its maximum, so any spot in the list can
+				// be picked. An empty spot list makes this throw.
+				s = spots[Random.Range(0, spots.Count)];
 				
 				if (validspots.Contains(s)) {
 					continue;

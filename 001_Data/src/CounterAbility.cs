@@ -20,7 +20,7 @@ public class CounterAbility : DudeAbility {
 
     void OnBlock() {
         // No counter window opens while dodging, attacking, or with a weapon that cannot block.
-        if (swordz.status.dodging || swordz.status.attacking || swordz.mainWeapon.blockPower <= 0f)
+        if (swordz.status.dodging || swordz.status.attacking || swordz.mainWeapon == null || swordz.mainWeapon.blockPower <= 0f)
             return;
 
         blockStartTime = Time.time;

@@ -585,6 +585,7 @@ public class Director : MonoBehaviour
         PlayerPrefs.SetInt("kills", PlayerPrefs.GetInt("kills", 0) + levelKills);
         // Kills are folded into the running total before levelKills is cleared.
         kills = totalKills;
+        int lastLevelKills = levelKills;
         levelKills = 0;
 
         // score only in cooperative, not arcade
@@ -592,8 +593,7 @@ public class Director : MonoBehaviour
         {
             float time = Time.timeSinceLevelLoad;
             Playtomic.Log.LevelAverageMetric("Time", dungeonLevel, time);
-            // This runs after levelKills was cleared above, so it always logs zero.
-            Playtomic.Log.LevelAverageMetric("Kills", dungeonLevel, levelKills);
+            Playtomic.Log.LevelAverageMetric("Kills", dungeonLevel, lastLevelKills);
             Playtomic.Log.LevelAverageMetric("TotalKills", dungeonLevel, totalKills);
         }
 

@@ -26,10 +26,10 @@ public class GUI_Inventory : MonoBehaviour {
 				SetIcon("equip/slot_" + (i+1) + "/item", data.equipped[i]);
 			}	
 		}
-		// Slot 2 is filled again from equipped[0] in black, overriding the gray icon the loop just
-		// set there.
+		// Slot 1 is drawn again from equipped[0] in black, over the gray icon the loop just set
+		// there.
 		if (data.equipped != null && data.equipped[0] != null) {
-			SetIcon("equip/slot_2/item", data.equipped[0], Color.black);
+			SetIcon("equip/slot_1/item", data.equipped[0], Color.black);
 		}
 	}
 	

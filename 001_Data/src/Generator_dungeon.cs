@@ -98,9 +98,9 @@ public class Generator_dungeon : MonoBehaviour {
 		int turnLeftCount = 0, turnRightCount = 0, straightCount = 0;
 		usedPositions.Add(turtle.position);
 		
-		// Integer division happens before Ceil, so Ceil has no effect: 10 main rooms and 3 big
-		// rooms give 3, not 4. bigRooms of zero throws.
-		float divisions = Mathf.Ceil(mainRooms/bigRooms);
+		// Float division before Ceil: 10 main rooms and 3 big rooms give 4. bigRooms of zero gives
+		// infinity, so no room is a junction.
+		float divisions = Mathf.Ceil((float)mainRooms/bigRooms);
 		
 		for (int i = 0; i < mainRooms; i++)
 		{
@@ -225,7 +225,7 @@ public class Generator_dungeon : MonoBehaviour {
 		List<Vector3> emptyPositions = new List<Vector3>();
 		usedPositions.Add(Vector3.zero);
 		
-		float divisions = Mathf.Ceil(mainRooms/bigRooms);
+		float divisions = Mathf.Ceil((float)mainRooms/bigRooms);
 
 		foreach (RoomData room in floorRooms)
 		{
@@ -268,9 +268,9 @@ public class Generator_dungeon : MonoBehaviour {
 			
 			foreach (Vector3 direction in directions)
 			{
-				// Contains compares vectors approximately, so positions from repeated float steps
-				// still match.
-				if (!usedPositions.Contains(direction))
+				// == compares vectors approximately, so positions from repeated float steps still
+				// match.
+				if (!usedPositions.Exists(used => used == direction))
 				{
 					Object useMe = Instantiate(emptyChunkPrefab, direction, Quaternion.identity);
 					usedPositions.Add(direction);

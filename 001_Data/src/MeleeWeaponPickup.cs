@@ -45,7 +45,7 @@ public class MeleeWeaponPickup : MonoBehaviour {
 	void OnGrabbed(Dude dude)
 	{
 		SwordzDude player = dude.GetComponent(typeof (SwordzDude)) as SwordzDude;
-		if (player == null) { return; }
+		if (player == null || meleeWeapon == null) { return; }
 		
 		Debug.Log("Picking up a " + meleeWeapon.weaponName);
 		
@@ -55,7 +55,7 @@ public class MeleeWeaponPickup : MonoBehaviour {
 		// Disarm runs before equip so the old weapon is dropped at the pickup's place before the
 		// new one is handed over.
 		player.gameObject.SendMessage("OnDisarm", transform.position);
-		// Both messages need a receiver on the player, and meleeWeapon must be set or this throws.
+		// Both messages need a receiver on the player.
 		player.gameObject.SendMessage("EquipWeapon", meleeWeapon.transform);
 
 		// that's it! destroy the pickup

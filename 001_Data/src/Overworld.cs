@@ -114,9 +114,7 @@ public class Overworld : MonoBehaviour {
 		{
 			for (int j=0;j<map.GetLength(1);j++)
 			{
-				// The indices are swapped, so map[j, i] only stays in bounds when sizex equals
-				// sizez.
-				map[j, i] = TileType.Grass;
+				map[i, j] = TileType.Grass;
 			}
 		}
 		

@@ -32,7 +32,7 @@ public class SprintAbility : DudeAbility {
             return;
         }
         dude.moveSpeed = originalSpeed;
-        if (swordzDude.animated != null) {
+        if (swordzDude != null && swordzDude.animated != null) {
             swordzDude.animated.animation["bjorn_walk"].speed = 1.0f;
             swordzDude.status.running = false;
         }

@@ -44,7 +44,7 @@ public class SwarmSpawnerDynamic : MonoBehaviour {
         if (renderer != null)
 		    renderer.enabled = false;
 		  
-		int level = Director.GetSingleton().dungeonLevel;
+		int level = Director.GetSingleton() != null ? Director.GetSingleton().dungeonLevel : dungeonLevel;
 		// open the serialized json datafile based on the currentlevel
 		string filename = "spawndata_" + level +".json";
 		string text;

@@ -87,7 +87,7 @@ public class WeaponBuilder : MonoBehaviour {
                             Debug.Log("found greatest: " + v.z );
                             maxZ = v.z;
                         }
-                        else if (v.z < minZ) {
+                        if (v.z < minZ) {
                             Debug.Log("found least: " + v.z);
                             minZ = v.z ;
                         }
