@@ -38,6 +38,8 @@ public class IslandTests : Scene
         var child = gen.createChildRegion(coast, 0);
         Assert.Equal(264, child.Count);
         Assert.Contains(coast[0], child.Cast<object>());
+        // the child's side after the shared one starts where the parent's side starts
+        Assert.Equal(coast[0], child[198]);
         Assert.True(child.Cast<Vector3>().Average(p => p.z) > 20);
 
         var points = coast.Cast<Vector3>().ToArray();
@@ -57,9 +59,11 @@ public class IslandTests : Scene
         Engine.Frame();
         gen.PlaceLine(new Vector3(0, 0, 0), new Vector3(5, 0, 3));
         Assert.Equal(5, gen.transform.childCount);
+        gen.PlaceLine(new Vector3(0, 0, 0), new Vector3(3, 0, 0));
+        Assert.Equal(5 + 3, gen.transform.childCount);
         grid[8, 7] = true;
         gen.PlacePoints(grid);
-        Assert.Equal(5 + 37, gen.transform.childCount);
+        Assert.Equal(8 + 37, gen.transform.childCount);
 
         gen.debug = true;
         Tap("Fire1_1");

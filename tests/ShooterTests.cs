@@ -76,7 +76,8 @@ public class ShooterTests : Scene
         gun.SendMessage("OnFire");
         Engine.RunSeconds(0.12f);
         gun.SendMessage("OnFire");
-        Assert.Equal(2, Count("bullet(Clone)"));
+        // the magazine of 2 is spent: the third shot waits for the reload, and the first bullet is gone
+        Assert.Equal(1, Count("bullet(Clone)"));
         Engine.RunSeconds(1.1f);
         Assert.Equal(0, Count("bullet(Clone)"));
         gun.SendMessage("OnFire");
@@ -108,6 +109,8 @@ public class ShooterTests : Scene
             Add<Weapon>(gun, w => w.bulletPrefab = BulletPrefab());
             gun.transform.position = new Vector3(1, 0, 0);
         });
+        // four frames to a physics step, so most presses and releases fall between steps
+        Engine.frameTime = 0.005f;
         Engine.Frame();
         Tap("Fire3_1");
         var stash = dude.GetComponent<Inventory>();

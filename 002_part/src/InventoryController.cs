@@ -77,7 +77,7 @@ public class InventoryController : MonoBehaviour
 		itemUsed = true;
 	}
 
-	public virtual void FixedUpdate()
+	public virtual void Update()
 	{
 		// Walking is suppressed while Fire1 is held, so the stick picks a slot instead.
 		if (cardinalMovement && !Input.GetButton("Fire1_" + humanPlayer))

@@ -18,7 +18,7 @@ public class Weapon : MonoBehaviour
     int ammoCount;
     bool reloading;
 
-    public Weapon()
+    public virtual void Awake()
     {
         ammoCount = maxAmmo;
     }

@@ -96,13 +96,13 @@ public class WorldIslandGen : MonoBehaviour {
 		int lastPoint = parentPointIndex2 - parentPointIndex1;
 		int corner2 = newCornerIndex*2;
 		int corner1 = newCornerIndex*2+1;
-		int corner0 = newCornerIndex*2+3;
-		// newCornerIndex 3 gives 9 here, so it wraps to corner 0.
+		int corner0 = newCornerIndex*2+2;
+		// newCornerIndex 3 gives 8 here, so it wraps to corner 0.
 		if (corner0 >= 8) {
 			corner0 = 0;
 		}
 		cornerList[corner0] = (Vector3)parentIsland[parentPointIndex1];
-		cornerList[corner1] = (Vector3)parentIsland[lastPoint];
+		cornerList[corner1] = (Vector3)parentIsland[parentPointIndex1 + lastPoint/2];
 		cornerList[corner2] = (Vector3)parentIsland[parentPointIndex2];
 		ArrayList actualCoast = new ArrayList();
 		actualCoast.AddRange(GenerateCoast(cornerList[0],cornerList[1]));
@@ -236,12 +236,12 @@ public class WorldIslandGen : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Bresenham stepping on rounded x/z. The loop ends once either coordinate matches the end, and
+	/// Bresenham stepping on rounded x/z. The loop ends once both coordinates match the end, and
 	/// the end cell itself is not placed.
 	/// </summary>
 	public virtual void PlaceLine(Vector3 startPoint, Vector3 endPoint) {
-		float dx = Mathf.Abs(endPoint.x-startPoint.x);
-		float dz = Mathf.Abs(endPoint.z-startPoint.z);
+		float dx = Mathf.Abs(Mathf.Round(endPoint.x)-Mathf.Round(startPoint.x));
+		float dz = Mathf.Abs(Mathf.Round(endPoint.z)-Mathf.Round(startPoint.z));
 		int sx = -1;
 		int sz = -1;
 		if (startPoint.x < endPoint.x) sx = 1;
@@ -250,7 +250,7 @@ public class WorldIslandGen : MonoBehaviour {
 		Vector3 start = new Vector3(Mathf.Round(startPoint.x),0,Mathf.Round(startPoint.z));
 		Vector3 end = new Vector3(Mathf.Round(endPoint.x),0,Mathf.Round(endPoint.z));
 		Vector3 point = start;
-		while (point.x != end.x && point.z != end.z) {
+		while (point.x != end.x || point.z != end.z) {
 			Place(point);
 			
 			float err2 = 2*err;

@@ -47,7 +47,7 @@ namespace UnityEngine
         {
             foreach (var g in objects) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
             objects.Clear(); routines.Clear(); doomed.Clear(); queued.Clear();
-            deferring = false; pendingLevel = null; frameCount = 0;
+            deferring = false; pendingLevel = null; frameCount = 0; frameTime = 0.02f;
             Time.Reset(); Input.Clear(); PlayerPrefs.DeleteAll(); Resources.assets.Clear(); Debug.Clear(); Physics.Clear();
             Application.Clear(); RenderSettings.Reset(); Screen.width = 800; Screen.height = 600;
         }
