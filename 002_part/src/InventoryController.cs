@@ -48,7 +48,7 @@ public class InventoryController : MonoBehaviour
 		screenPos.y = (float)Screen.height - screenPos.y;
 		int size = 32;
 		// Slots 0 to 3 sit above, right, below and left, matching the stick directions in
-		// FixedUpdate.
+		// Update.
 		Rect[] slotRects = new Rect[4]
 		{
 			new Rect(screenPos.x - (float)(size / 2), screenPos.y - (float)size, size, size),
