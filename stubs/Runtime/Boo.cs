@@ -1,4 +1,4 @@
-// Stand-in for the Boo and UnityScript runtime that the decompiled 002_part scripts were compiled
+// Stand-in for the Boo and UnityScript runtime that the decompiled prototype scripts were compiled
 // against (the real runtime ships only inside Unity): each member does the real operation.
 using System;
 using System.Collections;
