@@ -1,4 +1,3 @@
-using Boo.Lang;
 using Boo.Lang.Runtime;
 using System;
 using UnityEngine;
@@ -74,17 +73,17 @@ public class Sailboat : MonoBehaviour
 	{
 		// A change applies only when it moves away from a bound. The result is clamped to 0..1,
 		// e.g. 0.95 + 0.1 becomes 1.
-		if (!(throttle >= 1f) && throttleChange > 0 || !(throttle <= 0) && !(throttleChange >= 0)) throttle += throttleChange;
-		if (!(throttle >= 0))
+		if (throttle < 1f && throttleChange > 0 || throttle > 0 && throttleChange < 0) throttle += throttleChange;
+		if (throttle < 0)
 			throttle = 0;
-		else if (!(throttle <= 1))
+		else if (throttle > 1)
 			throttle = 1f;
 	}
 
 	public virtual void AddGib(float gibChange)
 	{
 		// Like throttle, but the result is not clamped: 0.9 + 0.5 gives 1.4.
-		if (!(gibAmount >= 1f) && gibChange > 0 || !(gibAmount <= -1f) && !(gibChange >= 0))
+		if (gibAmount < 1f && gibChange > 0 || gibAmount > -1f && gibChange < 0)
 		{
 			gibAmount += gibChange;
 			if (gibLine != null)
@@ -95,7 +94,7 @@ public class Sailboat : MonoBehaviour
 				gibLine.localEulerAngles = gibAngles;
 			}
 			Vector3 mastAngles = mast.localEulerAngles;
-			mastAngles.y = (0f - gibAmount) * 10f;
+			mastAngles.y = -gibAmount * 10f;
 			mast.localEulerAngles = mastAngles;
 		}
 	}
@@ -115,14 +114,14 @@ public class Sailboat : MonoBehaviour
 		// Force is factor × wind strength × sailForce × throttle × step, along the bow.
 		if (!anchorDown) rigidbody.AddForce(GetForceFromWind() * forward * sailForce * throttle * Time.fixedDeltaTime);
 		// wind_angle is set by GetForceFromWind. While anchored it keeps its last value.
-		if (!(wind_angle >= 110))
+		if (wind_angle < 110)
 		{
 			Vector3 right = transform.TransformDirection(Vector3.right);
 			wind_dot = Vector3.Dot(right, wind.wind.normalized);
 			// Example: throttle 1 at 30° gives (110 - 30) × 0.25 = 20° of heel, with its sign set
 			// by the side the wind hits. At 110° or more, the heel stays as it was.
-			heel_angle = throttle * ((float)110 - wind_angle) * 0.25f;
-			if (!(wind_dot <= 0)) heel_angle *= -1;
+			heel_angle = throttle * (110 - wind_angle) * 0.25f;
+			if (wind_dot > 0) heel_angle *= -1;
 			Vector3 localEulerAngles = this.transform.localEulerAngles;
 			localEulerAngles.z = heel_angle;
 			this.transform.localEulerAngles = localEulerAngles;
@@ -146,15 +145,15 @@ public class Sailboat : MonoBehaviour
 	public virtual float GetForceFromWind()
 	{
 		// Angle between bow and wind is 0–180°.
-		wind_angle = UnityEngine.Vector3.Angle(transform.TransformDirection(Vector3.forward), wind.wind);
+		wind_angle = Vector3.Angle(transform.TransformDirection(Vector3.forward), wind.wind);
 		float factor = 1f;
 		// Bands: below 40° gives 0.2, 40–80° gives 0.8, 80–110° gives 1, 110–170° gives 0.7, above
 		// 170° gives 0.6. Exactly 40, 80, 110 or 170 match no band and keep 1.
-		if (!(wind_angle >= 40f)) factor = 0.2f;
-		else if (!(wind_angle <= 40f) && !(wind_angle >= 80f)) factor = 0.8f;
-		else if (!(wind_angle <= 80f) && !(wind_angle >= 110)) factor = 1f;
-		else if (!(wind_angle <= 110f) && !(wind_angle >= 170)) factor = 0.7f;
-		else if (!(wind_angle <= 170)) factor = 0.6f;
+		if (wind_angle < 40f) factor = 0.2f;
+		else if (wind_angle > 40f && wind_angle < 80f) factor = 0.8f;
+		else if (wind_angle > 80f && wind_angle < 110) factor = 1f;
+		else if (wind_angle > 110f && wind_angle < 170) factor = 0.7f;
+		else if (wind_angle > 170) factor = 0.6f;
 		return factor * wind.wind.magnitude;
 	}
 
@@ -165,14 +164,14 @@ public class Sailboat : MonoBehaviour
 		float torque = direction * yawForce * Time.fixedDeltaTime;
 		rigidbody.AddTorque(0, torque, 0);
 		Vector3 localEulerAngles = rudder.localEulerAngles;
-		localEulerAngles.y = 0f - direction * 25f;
+		localEulerAngles.y = -direction * 25f;
 		rudder.localEulerAngles = localEulerAngles;
 	}
 
 	public virtual void DropAnchor()
 	{
 		// Both dropping and raising need speed and spin at or below 0.3, plus shallow water.
-		if (rigidbody.velocity.magnitude > anchorSpeedLimit || !(rigidbody.angularVelocity.magnitude <= anchorSpeedLimit))
+		if (rigidbody.velocity.magnitude > anchorSpeedLimit || rigidbody.angularVelocity.magnitude > anchorSpeedLimit)
 		{
 			Debug.Log(RuntimeServices.op_Addition("You're moving too fast! ", rigidbody.velocity.magnitude));
 		}

@@ -1,4 +1,3 @@
-using Boo.Lang;
 using System;
 using UnityEngine;
 
@@ -35,15 +34,15 @@ public class SailboatController : MonoBehaviour
 	public virtual void Start()
 	{
 		boat = (Sailboat)GetComponent(typeof(Sailboat));
-		compass_needle = UnityEngine.Camera.main.transform.Find("compass/needle");
-		windex = UnityEngine.Camera.main.transform.Find("windex");
+		compass_needle = Camera.main.transform.Find("compass/needle");
+		windex = Camera.main.transform.Find("windex");
 	}
 
 	public virtual void Update()
 	{
 		Vector3 needleAngles = compass_needle.localEulerAngles;
 		// The needle counter-rotates against the boat's yaw.
-		needleAngles.y = 0f - transform.eulerAngles.y;
+		needleAngles.y = -transform.eulerAngles.y;
 		compass_needle.localEulerAngles = needleAngles;
 		if (windex != null)
 		{

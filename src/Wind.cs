@@ -12,10 +12,9 @@ public class Wind : MonoBehaviour
     {
         // LookAt treats the wind vector as a world-space point to face.
         transform.LookAt(wind);
-        float angle = Vector3.Angle(Vector3.forward, wind);
         // The label reads "Wind:" directly followed by the magnitude, then " knots".
         indicator.text = RuntimeServices.op_Addition(
-            (string) RuntimeServices.op_Addition("Wind:", wind.magnitude), " knots"
+            RuntimeServices.op_Addition("Wind:", wind.magnitude), " knots"
         );
     }
 }
