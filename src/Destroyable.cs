@@ -1,4 +1,3 @@
-using Boo.Lang;
 using Boo.Lang.Runtime;
 using System;
 using UnityEngine;
@@ -45,15 +44,14 @@ public class Destroyable : MonoBehaviour
 		// Trails are detached and set to autodestruct, so they fade out instead of vanishing with
 		// the object.
 		Component[] trails = transform.GetComponentsInChildren(typeof(TrailRenderer));
-		int i = 0;
-		for (int count = trails.Length; i < count; i++)
+		for (int i = 0; i < trails.Length; i++)
 		{
 			TrailRenderer trailRenderer = (TrailRenderer)trails[i];
 			trailRenderer.transform.parent = null;
 			trailRenderer.autodestruct = true;
 		}
-		GameObject explosion = (GameObject)UnityEngine.Object.Instantiate(explosionType, transform.position, transform.rotation);
-		UnityEngine.Object.Destroy(this.gameObject);
+		Instantiate(explosionType, transform.position, transform.rotation);
+		Destroy(gameObject);
 	}
 
 	public virtual void Main()

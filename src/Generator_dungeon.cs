@@ -91,7 +91,7 @@ public class Generator_dungeon : MonoBehaviour {
 		List<Vector3> usedPositions = new List<Vector3>();
 		List<RoomData> floorRooms = new List<RoomData>();
 		
-		GameObject turtleObj = Instantiate(turtlePrefab as UnityEngine.Object, 
+		GameObject turtleObj = Instantiate(turtlePrefab, 
 			Vector3.zero, Quaternion.identity) as GameObject;
 		Transform turtle = turtleObj.transform;
 		

@@ -1,4 +1,3 @@
-using Boo.Lang;
 using Boo.Lang.Runtime;
 using System;
 using UnityEngine;
@@ -35,33 +34,33 @@ public class InventoryController : MonoBehaviour
 	{
 		dude = (Dude)GetComponent(typeof(Dude));
 		stash = (Inventory)GetComponent(typeof(Inventory));
-		cam = UnityEngine.Camera.main;
+		cam = Camera.main;
 	}
 
 	public virtual void OnGUI()
 	{
 		// The wheel shows only while Fire1 is held and no item has been used during this press.
 		if (!Input.GetButton("Fire1_" + humanPlayer) || itemUsed) return;
-		Vector3 screenPos = UnityEngine.Camera.main.WorldToScreenPoint(transform.position + new Vector3(0, 1, 0));
+		Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position + new Vector3(0, 1, 0));
 		// Screen space counts y from the bottom and GUI space from the top. At height 600, y 100
 		// becomes 500.
-		screenPos.y = (float)Screen.height - screenPos.y;
+		screenPos.y = Screen.height - screenPos.y;
 		int size = 32;
 		// Slots 0 to 3 sit above, right, below and left, matching the stick directions in
 		// Update.
 		Rect[] slotRects = new Rect[4]
 		{
-			new Rect(screenPos.x - (float)(size / 2), screenPos.y - (float)size, size, size),
-			new Rect(screenPos.x + (float)(size / 2), screenPos.y, size, size),
-			new Rect(screenPos.x - (float)(size / 2), screenPos.y + (float)size, size, size),
-			new Rect(screenPos.x - (float)size - (float)(size / 2), screenPos.y, size, size)
+			new Rect(screenPos.x - size / 2, screenPos.y - size, size, size),
+			new Rect(screenPos.x + size / 2, screenPos.y, size, size),
+			new Rect(screenPos.x - size / 2, screenPos.y + size, size, size),
+			new Rect(screenPos.x - size - size / 2, screenPos.y, size, size)
 		};
 		if (stash == null) return;
 		// slots may hold at most four entries, one per rect.
 		for (int i = 0; i < stash.slots.Length; i++)
 		{
 			GUI.Box(slotRects[i], string.Empty);
-			if (!(stash.slots[i] == null))
+			if (stash.slots[i] != null)
 			{
 				GUI.DrawTexture(slotRects[i], stash.slots[i].icon);
 				if (stash.slots[i].stackSize > 1)
@@ -97,13 +96,13 @@ public class InventoryController : MonoBehaviour
 		{
 			// The first matching direction wins, in the order up, right, down, left. itemUsed
 			// stops repeats until release.
-			if (!(Input.GetAxis("Vertical_" + humanPlayer) <= 0))
+			if (Input.GetAxis("Vertical_" + humanPlayer) > 0)
 				UseItem(0);
-			else if (!(Input.GetAxis("Horizontal_" + humanPlayer) <= 0))
+			else if (Input.GetAxis("Horizontal_" + humanPlayer) > 0)
 				UseItem(1);
-			else if (!(Input.GetAxis("Vertical_" + humanPlayer) >= 0))
+			else if (Input.GetAxis("Vertical_" + humanPlayer) < 0)
 				UseItem(2);
-			else if (!(Input.GetAxis("Horizontal_" + humanPlayer) >= 0))
+			else if (Input.GetAxis("Horizontal_" + humanPlayer) < 0)
 				UseItem(3);
 		}
 		if (Input.GetButtonUp("Fire1_" + humanPlayer))

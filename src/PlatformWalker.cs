@@ -19,7 +19,7 @@ public class PlatformWalker : MonoBehaviour
         // last horizontal velocity and the jump impulse carry on unchanged.
         if (grounded)
         {
-            moveDirection = new Vector3(Input.GetAxis("Horizontal"), Convert.ToSingle(0), Convert.ToSingle(0));
+            moveDirection = new Vector3(Input.GetAxis("Horizontal"), 0, 0);
             moveDirection *= speed;
             if (Input.GetButton("Jump")) moveDirection.y = jumpSpeed;
         }
@@ -27,10 +27,10 @@ public class PlatformWalker : MonoBehaviour
         // CollidedBelow stays set. With the defaults at 0.02 s per step, this removes 0.4 from y
         // each step.
         moveDirection.y = moveDirection.y - gravity * Time.deltaTime;
-        var _controller = (CharacterController) GetComponent(typeof(CharacterController));
-        var flags = _controller.Move(moveDirection * Time.deltaTime);
+        var controller = (CharacterController) GetComponent(typeof(CharacterController));
+        var flags = controller.Move(moveDirection * Time.deltaTime);
         // Ground state for the next step comes only from this step's collision flags.
-        grounded = !((int) flags & (int) CollisionFlags.CollidedBelow).Equals(0);
+        grounded = (flags & CollisionFlags.CollidedBelow) != 0;
     }
 
     /// <summary>

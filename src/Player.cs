@@ -1,4 +1,3 @@
-using Boo.Lang;
 using System;
 using UnityEngine;
 
@@ -44,13 +43,13 @@ public class Player : MonoBehaviour
 		float vertical = Input.GetAxis("Vertical");
 		Vector3 movement = new Vector3(horizontal, 0, vertical);
 		// The 0.15 dead zone keeps stick noise from snapping the facing.
-		if (!(movement.magnitude <= 0.15f)) transform.LookAt(transform.position + movement);
+		if (movement.magnitude > 0.15f) transform.LookAt(transform.position + movement);
 		// No movement on the frame Fire1 is pressed.
 		if (!Input.GetButtonDown("Fire1")) controller.Move(movement * speed * Time.deltaTime);
 		if (Input.GetButtonUp("Fire1"))
 		{
 			// Fired on release along the current facing, which LookAt set.
-			GameObject bullet = (GameObject)UnityEngine.Object.Instantiate(bulletPrefab, transform.position, transform.rotation);
+			Instantiate(bulletPrefab, transform.position, transform.rotation);
 		}
 	}
 

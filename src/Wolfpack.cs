@@ -1,4 +1,3 @@
-using Boo.Lang;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -69,14 +68,14 @@ public class Wolfpack : MonoBehaviour
 		pack = GameObject.FindGameObjectsWithTag("EnemyMob");
 		avoider = this.gameObject.GetComponentInChildren(typeof(WolfpackAvoider)) as WolfpackAvoider;
 		// Keeps the wolf from colliding with its own child avoider collider.
-		if (avoider != null) UnityEngine.Physics.IgnoreCollision(collider, avoider.collider);
+		if (avoider != null) Physics.IgnoreCollision(collider, avoider.collider);
 	}
 
 	public virtual void FixedUpdate()
 	{
 		if (disabled) return;
 		// Re-picks prey when there is none or when thinkPeriod (1 s by default) has elapsed.
-		if (prey == null || !(Time.fixedTime - lastThought <= thinkPeriod))
+		if (prey == null || Time.fixedTime - lastThought > thinkPeriod)
 		{
 			lastThought = Time.fixedTime;
 			GameObject closest = null;
@@ -84,12 +83,11 @@ public class Wolfpack : MonoBehaviour
 			// Stored as int, so distances are truncated. With a best of 3.7 kept as 3, a player at
 			// 3.5 does not replace it.
 			int closestDistance = 9999;
-			int i = 0;
-			for (int count = players.Length; i < count; i++)
+			for (int i = 0; i < players.Length; i++)
 			{
 				GameObject player = players[i];
 				float distance = Vector3.Distance(player.transform.position, transform.position);
-				if (!(distance >= (float)closestDistance))
+				if (distance < closestDistance)
 				{
 					closest = player;
 					closestDistance = (int)distance;
@@ -107,7 +105,7 @@ public class Wolfpack : MonoBehaviour
 		// preySwordz must be set whenever canBlock or canDodge is true.
 		if ((canBlock || canDodge) && preySwordz.status.attacking)
 		{
-			if (!(magnitude > dangerDistance))
+			if (magnitude <= dangerDistance)
 			{
 				if (canBlock)
 					dude.SendMessage("OnBlock");
@@ -128,7 +126,7 @@ public class Wolfpack : MonoBehaviour
 			Avoid(distVec2);
 		}
 		else Seek(to);
-		if (!(magnitude > attackDistance)) Attack(prey.transform.position);
+		if (magnitude <= attackDistance) Attack(prey.transform.position);
 	}
 
 	public virtual void Seek(Vector3 distVec)

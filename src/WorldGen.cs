@@ -71,11 +71,11 @@ public class WorldGen : MonoBehaviour
                 // -7 becomes -5 and the range is -500 to 495.
                 x = (int)
                     (Mathf.Floor(
-                        (float) (UnityEngine.Random.Range(-mapsize, mapsize)/tileSize)
+                        UnityEngine.Random.Range(-mapsize, mapsize)/tileSize
                     )*tileSize);
                 z = (int)
                     (Mathf.Floor(
-                        (float) (UnityEngine.Random.Range(-mapsize, mapsize)/tileSize)
+                        UnityEngine.Random.Range(-mapsize, mapsize)/tileSize
                     )*tileSize);
                 found = overlap(new Vector2(x, z), islands, minimumSeparation);
                 // The number of draws is capped at islands placed so far plus one. The first
@@ -85,11 +85,11 @@ public class WorldGen : MonoBehaviour
                 count++;
             }
             float selectedIsland = Mathf.Floor(
-                (float) UnityEngine.Random.Range(0, islandPrefabs.Length)
+                UnityEngine.Random.Range(0, islandPrefabs.Length)
             );
             // Range(0, 270) yields 0 to 269, which divides to 0, 1 or 2. Only 0, 90 or 180 degrees
             // occur.
-            float rot = Mathf.Floor((float) (UnityEngine.Random.Range(0, 270)/90));
+            float rot = Mathf.Floor(UnityEngine.Random.Range(0, 270)/90);
             Quaternion r = Quaternion.identity;
             Vector3 eulerAngles = r.eulerAngles;
             eulerAngles.y = rot*90;
@@ -115,6 +115,6 @@ public class WorldGen : MonoBehaviour
 
     public virtual void Start()
     {
-        var pos = Generate(seed);
+        Generate(seed);
     }
 }
