@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Boo.Lang;
 using Array = UnityScript.Lang.Array;
 
 [Serializable]
@@ -23,10 +22,9 @@ public class WorldIslandGen : MonoBehaviour {
 	}
 
 	public void Start () {	
-		ArrayList foo = null;
-		foo = Generate();
-		RMDMap bar = new RMDMap(32f, 0.5f, true);
-		Vector3[] points = bar.generateMap();
+		Generate();
+		RMDMap map = new RMDMap(32f, 0.5f, true);
+		Vector3[] points = map.generateMap();
 		StartCoroutine(PlacePoints(points));
 	}
 	
@@ -282,11 +280,11 @@ public class WorldIslandGen : MonoBehaviour {
 		if (debug) {
 			foreach (object c in corners) {
 				Vector3 offset = new Vector3(0, 0.1f, 0);
-				GameObject foo = (GameObject)Instantiate(vertexprefab, (Vector3)c+offset, Quaternion.identity);
-				Color color = foo.renderer.material.color;
+				GameObject marker = (GameObject)Instantiate(vertexprefab, (Vector3)c+offset, Quaternion.identity);
+				Color color = marker.renderer.material.color;
 				color.r = 255;
-				foo.renderer.material.color = color;
-				foo.transform.parent = transform;
+				marker.renderer.material.color = color;
+				marker.transform.parent = transform;
 			}
 		}
 		i = 0;
