@@ -6,12 +6,6 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 
-namespace Boo.Lang
-{
-    /// <summary>The decompiled scripts import this namespace; they use nothing from it directly.</summary>
-    static class BooLangNamespace { }
-}
-
 namespace Boo.Lang.Runtime
 {
     public static class RuntimeServices
