@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Urverden.Data {
 public class CharacterData : SerializedData.BaseData {
 
-    public int gender = 1;
+    public int gender = Gender.Man;
     public string name;
     public bool dead = false;
 
